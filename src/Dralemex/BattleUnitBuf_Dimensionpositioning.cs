@@ -14,8 +14,8 @@ namespace Dralemex
     public class BattleUnitBuf_Dimensionpositioning : BattleUnitBuf
     {
         /// <summary>
-        /// Reset to zero every round end and read in the stack-3 check there, so the condition "2
-        /// or fewer" holds whenever nothing else writes it.
+        /// The cards the owner used this round: counted in OnUseCard, read in the stack-3 check at
+        /// round end and reset there.
         /// </summary>
         private int _OnUseCard;
 
@@ -225,6 +225,11 @@ namespace Dralemex
                 });
             }
         }
+        public override void OnUseCard(BattlePlayingCardDataInUnitModel card)
+        {
+            this._OnUseCard++;
+        }
+
         /// <summary>
         /// At stack 3, using 2 or fewer cards costs 15% of max HP; with MaxHp 200, that is 30
         /// damage. The next stack is then rerolled.
