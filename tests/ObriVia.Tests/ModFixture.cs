@@ -43,5 +43,10 @@ namespace ObriVia.Tests
         {
             return unit.bufListDetail.GetActivatedBufList().Find(x => x is T && !x.IsDestroyed()) as T;
         }
+
+        protected static BattlePlayingCardDataInUnitModel Card(BattleUnitModel owner, BattleUnitModel target, DiceCardSelfAbilityBase ability, params LOR_DiceSystem.BehaviourDetail[] dice)
+        {
+            return new BattlePlayingCardDataInUnitModel(owner, target, new BattleDiceCardModel(Tools.MakeLorId(1)), ability, dice);
+        }
     }
 }

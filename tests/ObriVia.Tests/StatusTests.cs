@@ -53,7 +53,7 @@ namespace ObriVia.Tests
             BattleUnitBuf_Dimensionpositioning.GainBuf(unit, 3);
             for (int i = 0; i < 2; i++)
             {
-                unit.OnUseCard(Card(unit));
+                unit.OnUseCard(Card(unit, null, null, BehaviourDetail.Slash));
             }
             unit.OnRoundEnd();
             Assert.Equal(170, unit.hp);
@@ -114,7 +114,7 @@ namespace ObriVia.Tests
             BattleUnitBuf_Dimensionpositioning.GainBuf(holder, 3);
             for (int i = 0; i < 3; i++)
             {
-                holder.OnUseCard(Card(holder));
+                holder.OnUseCard(Card(holder, null, null, BehaviourDetail.Slash));
             }
             holder.OnRoundEnd();
             Assert.Equal(100, holder.hp);
@@ -170,11 +170,6 @@ namespace ObriVia.Tests
             BattleUnitBuf_Dimensionpositioning.GainBuf(holder, 8);
             DiceStatBonus bonus = Roll(Buf<BattleUnitBuf_Dimensionpositioning>(holder));
             Assert.Equal((1, 2), (bonus.min, bonus.max));
-        }
-
-        private static BattlePlayingCardDataInUnitModel Card(BattleUnitModel owner)
-        {
-            return new BattlePlayingCardDataInUnitModel(owner, null, new BattleDiceCardModel(Tools.MakeLorId(1)), null, BehaviourDetail.Slash);
         }
 
         private static DiceStatBonus Roll(BattleUnitBuf buf)
