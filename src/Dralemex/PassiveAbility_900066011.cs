@@ -32,8 +32,8 @@ namespace Dralemex
 
         public override void OnRoundStart()
         {
-            // Both statuses are read before the gain below, so the checks use the stack values
-            // from the start of the round.
+            // Both statuses are found before the gain below; the gain changes the same instance,
+            // so the energygather check sees the stack after it.
             BattleUnitBuf buff = base.owner.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_energygather);
             BattleUnitBuf buff2 = base.owner.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_Dimensionpositioning);
             BattleUnitBuf_energygather.GainBuf(this.owner, 1);
