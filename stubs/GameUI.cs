@@ -61,8 +61,18 @@ public class UIStoryProgressPanel : MonoBehaviour
 {
     private List<UIStoryProgressIconSlot> iconList = new List<UIStoryProgressIconSlot>();
 
-    /// <summary>Host: the panel's icons.</summary>
-    public List<UIStoryProgressIconSlot> GetIcons() => this.iconList;
+    /// <summary>Host: adds an icon of that story under the map, joined to it by one line.</summary>
+    public UIStoryProgressIconSlot AddIcon(UIStoryLine story, Transform map)
+    {
+        UIStoryProgressIconSlot icon = new GameObject().AddComponent<UIStoryProgressIconSlot>();
+        icon.currentStory = story;
+        icon.transform.parent = map;
+        GameObject line = new GameObject();
+        line.transform.parent = map;
+        icon.GetConnectLines().Add(line);
+        this.iconList.Add(icon);
+        return icon;
+    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetStoryLine()

@@ -56,9 +56,14 @@ namespace UnityEngine
 
         public Transform transform { get; } = new Transform();
 
-        public T AddComponent<T>() where T : Component, new()
+        public T AddComponent<T>() where T : Component
         {
-            return (T)this.Attach(new T());
+            return (T)this.AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(Type type)
+        {
+            return this.Attach((Component)Activator.CreateInstance(type));
         }
 
         internal Component Attach(Component component)
