@@ -557,10 +557,10 @@ public class DiceCardSelfAbilityBase
 public class BattleUnitBuf
 {
     protected BattleUnitModel _owner;
-#pragma warning disable CS0649 // the mod sets these two by reflection
+#pragma warning disable CS0169 // the mod sets these two by reflection
     private Sprite _bufIcon;
     private bool _iconInit;
-#pragma warning restore CS0649
+#pragma warning restore CS0169
     private bool _destroyed;
     public int stack;
     public KeywordBuf bufType;
@@ -572,9 +572,6 @@ public class BattleUnitBuf
 
     /// <summary>Host: the keyword whose text the status shows.</summary>
     public string GetKeywordId() => this.keywordId;
-
-    /// <summary>Host: the icon the status shows.</summary>
-    public Sprite GetBufIcon() => this._iconInit ? this._bufIcon : null;
 
     public void Destroy() => this._destroyed = true;
     public bool IsDestroyed() => this._destroyed;

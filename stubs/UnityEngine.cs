@@ -210,8 +210,7 @@ namespace UnityEngine
 
     public enum SpriteMeshType
     {
-        FullRect,
-        Tight
+        FullRect
     }
 
     public class Texture2D : Object
@@ -229,13 +228,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
-        public Vector2 pivot;
-        public float pixelsPerUnit;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
+            return new Sprite { texture = texture };
         }
     }
 
