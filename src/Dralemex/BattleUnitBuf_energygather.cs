@@ -72,8 +72,8 @@ namespace Dralemex
                 // The constructed instance is thrown away; Add runs on the instance fetched back
                 // from the list.
                 model.bufListDetail.AddBuf(new BattleUnitBuf_energygather(model));
-                // This re-fetch does not filter destroyed instances, unlike the lookup above.
-                bufClass = (model.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_energygather) as BattleUnitBuf_energygather);
+                // This re-fetch skips destroyed instances too, so it finds the one just added.
+                bufClass = (model.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_energygather && !x.IsDestroyed()) as BattleUnitBuf_energygather);
                 bufClass.Add(add);
             }
             else bufClass.Add(add);

@@ -37,8 +37,8 @@ namespace Dralemex
                 battleUnitModel.bufListDetail.RemoveBufAll(BufPositiveType.Negative);
                 battleUnitModel.breakDetail.nextTurnBreak = false;
                 battleUnitModel.breakDetail.RecoverBreakLife(1, false);
-                // Stagger is restored using the card user's default gauge, not the target's.
-                battleUnitModel.breakDetail.RecoverBreak(base.owner.breakDetail.GetDefaultBreakGauge());
+                // Stagger is restored using the restored unit's own default gauge.
+                battleUnitModel.breakDetail.RecoverBreak(battleUnitModel.breakDetail.GetDefaultBreakGauge());
             }
             else
             {

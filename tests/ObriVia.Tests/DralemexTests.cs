@@ -86,7 +86,7 @@ namespace ObriVia.Tests
             BattlePlayingCardDataInUnitModel card = Card(user, null, new DiceCardSelfAbility_AN_1_2());
             user.OnUseCard(card);
             Assert.True(card.card.exhaust);
-            Assert.Equal((100, 80, 1), (slot2.hp, slot2.breakDetail.breakGauge, slot2.breakDetail.breakLife));
+            Assert.Equal((100, 100, 1), (slot2.hp, slot2.breakDetail.breakGauge, slot2.breakDetail.breakLife));
             Assert.Equal(BattleUnitTurnState.BREAK, slot2.turnState);
             Assert.False(slot2.breakDetail.nextTurnBreak);
             Assert.Empty(slot2.bufListDetail.GetActivatedBufList());

@@ -69,6 +69,8 @@ namespace ObriVia.Tests
             unit.OnRoundStart();
             Assert.Equal(Tools.MakeLorId(988066012), unit.allyCardDetail.GetHand().Single().GetID());
             Assert.Null(Buf<BattleUnitBuf_energygather>(unit));
+            BattleUnitBuf_energygather.GainBuf(unit, 1);
+            Assert.Equal(1, Buf<BattleUnitBuf_energygather>(unit).stack);
         }
 
         [Fact]
