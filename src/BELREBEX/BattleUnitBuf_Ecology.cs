@@ -50,7 +50,6 @@ namespace BELREBEX
             BattleUnitBuf_Ecology bufClass = model.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_Ecology) as BattleUnitBuf_Ecology;
             if (bufClass == null)
             {
-                bufClass = new BattleUnitBuf_Ecology(model);
                 model.bufListDetail.AddBuf(new BattleUnitBuf_Ecology(model));
                 bufClass = (model.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_Ecology) as BattleUnitBuf_Ecology);
                 bufClass.Add(add);

@@ -56,7 +56,6 @@ namespace BELREBEX
             BattleUnitBuf_Trialimprint bufClass = model.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_Trialimprint) as BattleUnitBuf_Trialimprint;
             if (bufClass == null)
             {
-                bufClass = new BattleUnitBuf_Trialimprint(model);
                 model.bufListDetail.AddBuf(new BattleUnitBuf_Trialimprint(model));
                 bufClass = (model.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_Trialimprint) as BattleUnitBuf_Trialimprint);
                 bufClass.Add(add);

@@ -8,15 +8,11 @@ namespace BELREBEX
         /// </summary>
         public override void BeforeRollDice(BattleDiceBehavior behavior)
         {
-            BattlePlayingCardDataInUnitModel card = this.card;
-            BattleUnitModel battleUnitModel = ((card != null) ? card.target : null);
-            bool flag = battleUnitModel != null;
-            bool flag2 = flag;
-            if (flag2)
+            BattleUnitModel battleUnitModel = this.card?.target;
+            if (battleUnitModel != null)
             {
                 BattleUnitBuf battleUnitBuf = battleUnitModel.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_Trialimprint);
-                bool flag3 = battleUnitBuf != null && behavior != null;
-                if (flag3)
+                if (battleUnitBuf != null && behavior != null)
                 {
                     behavior.ApplyDiceStatBonus(new LOR_DiceSystem.DiceStatBonus
                     {

@@ -75,8 +75,7 @@ namespace Dralemex
             {
                 // RandomUtil.Range is taken as inclusive at both ends, giving 1 to 7, which
                 // matches the stack range used by the effects.
-                int ran = RandomUtil.Range(1, 7);
-                return ran;
+                return RandomUtil.Range(1, 7);
             }
             return bufClass.stack;
         }
@@ -91,9 +90,8 @@ namespace Dralemex
             BattleUnitBuf_Dimensionpositioning bufClass = model.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_Dimensionpositioning) as BattleUnitBuf_Dimensionpositioning;
             if (bufClass == null)
             {
-                // The instance built here is discarded. The one added to the list is fetched again
-                // so that Add runs on the object the game actually ticks.
-                bufClass = new BattleUnitBuf_Dimensionpositioning(model);
+                // The one added to the list is fetched again so that Add runs on the object the
+                // game actually ticks.
                 model.bufListDetail.AddBuf(new BattleUnitBuf_Dimensionpositioning(model));
                 bufClass = (model.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_Dimensionpositioning) as BattleUnitBuf_Dimensionpositioning);
                 bufClass.Add(add);
@@ -254,8 +252,7 @@ namespace Dralemex
             }
             else
             {
-                int ran = RandomUtil.Range(1, 7);
-                this.stack = ran;
+                this.stack = RandomUtil.Range(1, 7);
             }
             if (this.stack <= 0)
             {

@@ -54,7 +54,6 @@ namespace Dralemex
             BattleUnitBuf_Spacedisintegrate bufClass = model.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_Spacedisintegrate) as BattleUnitBuf_Spacedisintegrate;
             if (bufClass == null)
             {
-                bufClass = new BattleUnitBuf_Spacedisintegrate(model);
                 model.bufListDetail.AddBuf(new BattleUnitBuf_Spacedisintegrate(model));
                 bufClass = (model.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_Spacedisintegrate) as BattleUnitBuf_Spacedisintegrate);
                 bufClass.Add(add);
@@ -72,7 +71,7 @@ namespace Dralemex
                 // Damage is a percentage of current HP equal to the stack; with 20 stacks and 150
                 // HP, that is 30.
                 float num = (float)this.stack / 100;
-                int damage = Mathf.RoundToInt((float)this._owner.hp * num);
+                int damage = Mathf.RoundToInt(this._owner.hp * num);
                 this._owner.TakeDamage(damage, DamageType.Buf);
                 // Below 16 stacks the status carries over to the next round unchanged.
                 this.Destroy();

@@ -68,9 +68,7 @@ namespace Dralemex
             BattleUnitBuf_energygather bufClass = model.bufListDetail.GetActivatedBufList().Find(x => x is BattleUnitBuf_energygather && !x.IsDestroyed()) as BattleUnitBuf_energygather;
             if (bufClass == null)
             {
-                bufClass = new BattleUnitBuf_energygather(model);
-                // The constructed instance is thrown away; Add runs on the instance fetched back
-                // from the list.
+                // Add runs on the instance fetched back from the list.
                 model.bufListDetail.AddBuf(new BattleUnitBuf_energygather(model));
                 // This re-fetch skips destroyed instances too, so it finds the one just added.
                 bufClass = (model.bufListDetail.GetActivatedBufList().Find((BattleUnitBuf x) => x is BattleUnitBuf_energygather && !x.IsDestroyed()) as BattleUnitBuf_energygather);

@@ -14,9 +14,7 @@ namespace Dralemex
 
         public override void BeforeGiveDamage(BattleUnitModel target)
         {
-            bool flag = target != null;
-            bool flag2 = flag;
-            if (flag2)
+            if (target != null)
             {
                 unitModel = target;
                 unitModel.Book.SetResistHP(LOR_DiceSystem.BehaviourDetail.Slash, AtkResist.Immune);
@@ -31,9 +29,7 @@ namespace Dralemex
 
         public override void OnSucceedAttack(BattleUnitModel target)
         {
-            bool flag = unitModel != null && unitModel == target;
-            bool flag2 = flag;
-            if (flag2)
+            if (unitModel != null && unitModel == target)
             {
                 // Only restored when this die's attack succeeds.
                 unitModel.Book.SetOriginalResists();

@@ -24,13 +24,11 @@ namespace Dralemex
             catch
             {
             }
-            bool flag = battleUnitModel != null && !battleUnitModel.IsDead();
-            if (flag)
+            if (battleUnitModel != null && !battleUnitModel.IsDead())
             {
                 battleUnitModel.RecoverHP(battleUnitModel.MaxHp);
                 // A unit waiting for control is pushed into the break state.
-                bool flag3 = battleUnitModel.turnState == BattleUnitTurnState.WAIT_CONTROL;
-                if (flag3)
+                if (battleUnitModel.turnState == BattleUnitTurnState.WAIT_CONTROL)
                 {
                     battleUnitModel.turnState = BattleUnitTurnState.BREAK;
                 }

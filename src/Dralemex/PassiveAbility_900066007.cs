@@ -12,9 +12,7 @@ namespace Dralemex
         public override int SpeedDiceNumAdder()
         {
             var result = 3;
-            bool flag = this.owner.emotionDetail.EmotionLevel >= 3;
-            bool flag2 = flag;
-            if (flag2)
+            if (this.owner.emotionDetail.EmotionLevel >= 3)
             {
                 result++;
             }

@@ -11,10 +11,8 @@ namespace Dralemex
         {
             // With MaxHp 400, any hit above 20 becomes exactly 20; smaller hits go through the
             // base calculation.
-            bool flag = dmg > this.owner.MaxHp * 0.05f;
-            bool flag2 = flag;
             double result;
-            if (flag2)
+            if (dmg > this.owner.MaxHp * 0.05f)
             {
                 result = this.owner.MaxHp * 0.05f;
             }

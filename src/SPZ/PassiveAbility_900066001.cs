@@ -20,8 +20,7 @@ namespace SPZ
 			// Attack dice get +1 power only from emotion level 3 upward; other dice are untouched.
 			if (owner.emotionDetail.EmotionLevel >= 3)
 			{
-				bool flag = base.IsAttackDice(behavior.Detail);
-				if (flag)
+				if (base.IsAttackDice(behavior.Detail))
 				{
 					BattleCardTotalResult battlecardtotalresult = owner.battleCardResultLog;
 					if (battlecardtotalresult != null)

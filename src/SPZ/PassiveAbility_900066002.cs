@@ -10,8 +10,7 @@ namespace SPZ
         {
             base.OnUseCard(curCard);
             // A null card gets no dice ability.
-            bool flag = curCard == null;
-            if (!flag)
+            if (curCard != null)
             {
                 // Every attack die on the played card gains the Trialimprint hit ability.
                 curCard.ApplyDiceAbility(DiceMatch.AllAttackDice, new DiceCardAbility_Trialimprint_hit());
