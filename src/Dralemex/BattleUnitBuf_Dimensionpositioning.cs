@@ -145,7 +145,7 @@ namespace Dralemex
         {
             if (this.stack == 4)
             {
-                return 0 - 2;
+                return -2;
             }
             return 0;
         }
@@ -212,7 +212,7 @@ namespace Dralemex
             {
                 behavior.ApplyDiceStatBonus(new DiceStatBonus
                 {
-                    dmg = 0 - 3
+                    dmg = -3
                 });
             }
             if (this.stack == 7)

@@ -33,7 +33,7 @@ namespace Dralemex
         public override int GetBreakDamageReduction(BattleDiceBehavior behavior)
         {
             // A flat reduction of 5.
-            return 20 - 15; ;
+            return 5;
         }
     }
 }
