@@ -33,13 +33,13 @@ namespace QUAVEDEX
         private void PatchGeneral(ref Harmony harmony)
         {
             //掉落物
-            MethodInfo postfix4 = typeof(Harmony_Patch).GetMethod("ObriVia_DropBook");
-            MethodInfo original4 = typeof(DropBookInventoryModel).GetMethod("GetBookList_invitationBookList", AccessTools.all);
-            harmony.Patch(original4, null, new HarmonyMethod(postfix4));
+            MethodInfo bookListPostfix = typeof(Harmony_Patch).GetMethod("ObriVia_DropBook");
+            MethodInfo bookListOriginal = typeof(DropBookInventoryModel).GetMethod("GetBookList_invitationBookList", AccessTools.all);
+            harmony.Patch(bookListOriginal, null, new HarmonyMethod(bookListPostfix));
 
-            MethodInfo postfix5 = typeof(Harmony_Patch).GetMethod("ObriVia_DropBook_ui");
-            MethodInfo original5 = typeof(UIInvitationDropBookSlot).GetMethod("SetData_DropBook", AccessTools.all);
-            harmony.Patch(original5, null, new HarmonyMethod(postfix5));
+            MethodInfo bookSlotPostfix = typeof(Harmony_Patch).GetMethod("ObriVia_DropBook_ui");
+            MethodInfo bookSlotOriginal = typeof(UIInvitationDropBookSlot).GetMethod("SetData_DropBook", AccessTools.all);
+            harmony.Patch(bookSlotOriginal, null, new HarmonyMethod(bookSlotPostfix));
         }
         //邀请获得的掉落物
         //修改返回值
@@ -62,9 +62,9 @@ namespace QUAVEDEX
         private void PatchStoryLine(ref Harmony harmony)
         {
             //故事分支
-            MethodInfo postfix6 = typeof(Harmony_Patch).GetMethod("UIStoryProgressPanel_SetStoryLine");
-            MethodInfo original6 = typeof(UIStoryProgressPanel).GetMethod("SetStoryLine", AccessTools.all);
-            harmony.Patch(original6, null, new HarmonyMethod(postfix6));
+            MethodInfo postfix = typeof(Harmony_Patch).GetMethod("UIStoryProgressPanel_SetStoryLine");
+            MethodInfo original = typeof(UIStoryProgressPanel).GetMethod("SetStoryLine", AccessTools.all);
+            harmony.Patch(original, null, new HarmonyMethod(postfix));
         }
         public static void UIStoryProgressPanel_SetStoryLine(UIStoryProgressPanel __instance)
         {

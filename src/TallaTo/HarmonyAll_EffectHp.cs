@@ -19,7 +19,7 @@ namespace TallaTo
         public int count;
         public SpriteRenderer renderer;
         public Direction atkdir;
-        private float touming;
+        private float alpha;
 
         public override void Initialize(BattleUnitView self, BattleUnitView target, float destroyTime)
         {
@@ -45,15 +45,15 @@ namespace TallaTo
             // vertical axis.
             if (atkdir == Direction.RIGHT)
                 base.transform.Rotate(Vector3.up, 180);
-            touming=2;
+            alpha=2;
         }
 
         protected override void Update()
         {
             base.Update();
             // Alpha falls by one per second and stays opaque while still above 1.
-            touming -= Time.deltaTime;
-            this.renderer.material.color = new Color(1, 1, 1, touming);
+            alpha -= Time.deltaTime;
+            this.renderer.material.color = new Color(1, 1, 1, alpha);
         }
 
     }
@@ -66,7 +66,7 @@ namespace TallaTo
         public int count;
         public SpriteRenderer renderer;
         public Direction atkdir;
-        private float touming;
+        private float alpha;
 
         public override void Initialize(BattleUnitView self, BattleUnitView target, float destroyTime)
         {
@@ -87,14 +87,14 @@ namespace TallaTo
             this.atkdir = self.model.direction;
             if (atkdir == Direction.RIGHT)
                 base.transform.Rotate(Vector3.up, 180);
-            touming = 2;
+            alpha = 2;
         }
 
         protected override void Update()
         {
             base.Update();
-            touming -= Time.deltaTime;
-            this.renderer.material.color = new Color(1, 1, 1, touming);
+            alpha -= Time.deltaTime;
+            this.renderer.material.color = new Color(1, 1, 1, alpha);
         }
 
     }
@@ -107,7 +107,7 @@ namespace TallaTo
         public int count;
         public SpriteRenderer renderer;
         public Direction atkdir;
-        private float touming;
+        private float alpha;
 
         public override void Initialize(BattleUnitView self, BattleUnitView target, float destroyTime)
         {
@@ -128,14 +128,14 @@ namespace TallaTo
             this.atkdir = self.model.direction;
             if (atkdir == Direction.RIGHT)
                 base.transform.Rotate(Vector3.up, 180);
-            touming = 2;
+            alpha = 2;
         }
 
         protected override void Update()
         {
             base.Update();
-            touming -= Time.deltaTime;
-            this.renderer.material.color = new Color(1, 1, 1, touming);
+            alpha -= Time.deltaTime;
+            this.renderer.material.color = new Color(1, 1, 1, alpha);
         }
 
     }
@@ -149,7 +149,7 @@ namespace TallaTo
         public int count;
         public SpriteRenderer renderer;
         public Direction atkdir;
-        private float touming;
+        private float alpha;
 
         public override void Initialize(BattleUnitView self, BattleUnitView target, float destroyTime)
         {
@@ -171,14 +171,14 @@ namespace TallaTo
             if (atkdir == Direction.RIGHT)
                 base.transform.Rotate(Vector3.up, 180);
             // Starts at alpha 3: the first two seconds render opaque.
-            touming = 3;
+            alpha = 3;
         }
 
         protected override void Update()
         {
             base.Update();
-            touming -= Time.deltaTime;
-            this.renderer.material.color = new Color(1, 1, 1, touming);
+            alpha -= Time.deltaTime;
+            this.renderer.material.color = new Color(1, 1, 1, alpha);
         }
 
     }
@@ -191,7 +191,7 @@ namespace TallaTo
         public int count;
         public SpriteRenderer renderer;
         public Direction atkdir;
-        private float touming;
+        private float alpha;
 
         public override void Initialize(BattleUnitView self, BattleUnitView target, float destroyTime)
         {
@@ -212,14 +212,14 @@ namespace TallaTo
             this.atkdir = self.model.direction;
             if (atkdir == Direction.RIGHT)
                 base.transform.Rotate(Vector3.up, 180);
-            touming = 3;
+            alpha = 3;
         }
 
         protected override void Update()
         {
             base.Update();
-            touming -= Time.deltaTime;
-            this.renderer.material.color = new Color(1, 1, 1, touming);
+            alpha -= Time.deltaTime;
+            this.renderer.material.color = new Color(1, 1, 1, alpha);
         }
 
     }
@@ -232,7 +232,7 @@ namespace TallaTo
         public int count;
         public SpriteRenderer renderer;
         public Direction atkdir;
-        private float touming;
+        private float alpha;
 
         public override void Initialize(BattleUnitView self, BattleUnitView target, float destroyTime)
         {
@@ -253,14 +253,14 @@ namespace TallaTo
             this.atkdir = self.model.direction;
             if (atkdir == Direction.RIGHT)
                 base.transform.Rotate(Vector3.up, 180);
-            touming = 3;
+            alpha = 3;
         }
 
         protected override void Update()
         {
             base.Update();
-            touming -= Time.deltaTime;
-            this.renderer.material.color = new Color(1, 1, 1, touming);
+            alpha -= Time.deltaTime;
+            this.renderer.material.color = new Color(1, 1, 1, alpha);
         }
 
     }
@@ -298,11 +298,11 @@ namespace TallaTo
                 // Uses the same Harmony id as the story patch class.
                 Harmony harmony_c = new Harmony("ObriVia");             
 
-                MethodInfo postfix2 = typeof(Harmony_Patch).GetMethod("_MOD_Update");
+                MethodInfo postfix = typeof(Harmony_Patch).GetMethod("_MOD_Update");
                 MethodInfo original = typeof(DebugConsoleScript).GetMethod("Update", AccessTools.all);
                 // Postfixes the debug console Update with an empty method, so nothing runs each
                 // frame.
-                harmony_c.Patch(original, null, new HarmonyMethod(postfix2));
+                harmony_c.Patch(original, null, new HarmonyMethod(postfix));
 
                 EffectSprites = new Dictionary<string, Sprite>();
                 Inited = false;//加载开始
