@@ -17,7 +17,7 @@ namespace Dralemex
         /// The cards the owner used this round: counted in OnUseCard, read in the stack-3 check at
         /// round end and reset there.
         /// </summary>
-        private int _OnUseCard;
+        private int _usedCardCount;
 
         public BattleUnitBuf_Dimensionpositioning(BattleUnitModel model)
         {
@@ -125,8 +125,8 @@ namespace Dralemex
             if (this.stack == 2)
             {
                 this._owner.allyCardDetail.DiscardACardRandomlyByAbility(1);
-                int aaa = this._owner.allyCardDetail.GetHand().Count;
-                if (aaa <= 0)
+                int handCount = this._owner.allyCardDetail.GetHand().Count;
+                if (handCount <= 0)
                 {
                     this._owner.TakeDamage(2, DamageType.Emotion);
                 }
@@ -225,7 +225,7 @@ namespace Dralemex
         }
         public override void OnUseCard(BattlePlayingCardDataInUnitModel card)
         {
-            this._OnUseCard++;
+            this._usedCardCount++;
         }
 
         /// <summary>
@@ -236,14 +236,14 @@ namespace Dralemex
         {
             if (this.stack == 3)
             {
-                if (this._OnUseCard <= 2)
+                if (this._usedCardCount <= 2)
                 {
                     // Dealt as Buf damage, so passive 900066008 makes its holder immune to it.
                     int damage = Mathf.RoundToInt(this._owner.MaxHp * 0.15f);
                     this._owner.TakeDamage(damage, DamageType.Buf);
                 }
             }
-            this._OnUseCard = 0;
+            this._usedCardCount = 0;
             if (this._owner != null && this._owner.passiveDetail.HasPassive<PassiveAbility_900066007>())
             {
                 // With passive 900066007 the stack is fixed at 8, which matches no effect branch;

@@ -11,11 +11,11 @@ namespace Dralemex
         public override void OnRoundStart()
         {
             base.OnRoundStart();
-            var num = this.owner.allyCardDetail.GetHand().Count;
-            var num2 = 6 - num;
-            if (num2 > 0)
+            var handCount = this.owner.allyCardDetail.GetHand().Count;
+            var drawCount = 6 - handCount;
+            if (drawCount > 0)
             {
-                this.owner.allyCardDetail.DrawCards(num2);
+                this.owner.allyCardDetail.DrawCards(drawCount);
             }
             this.owner.bufListDetail.AddKeywordBufByCard(KeywordBuf.Decay, 1, this.owner);
         }

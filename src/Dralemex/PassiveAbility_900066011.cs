@@ -44,7 +44,7 @@ namespace Dralemex
                 List<BattleUnitModel> list2 = BattleObjectManager.instance.GetAliveList_opponent(owner.faction);
                 foreach (BattleUnitModel battleUnitModel in list2)
                 {
-                    battleUnitModel.bufListDetail.AddBuf(new BattleUnitBuf_wufaxuanz());
+                    battleUnitModel.bufListDetail.AddBuf(new BattleUnitBuf_Targetable());
                 }
             }
             // Any Dimensionpositioning drains 4 energygather and also applies the
@@ -55,7 +55,7 @@ namespace Dralemex
                 List<BattleUnitModel> list2 = BattleObjectManager.instance.GetAliveList_opponent(owner.faction);
                 foreach (BattleUnitModel battleUnitModel in list2)
                 {
-                    battleUnitModel.bufListDetail.AddBuf(new BattleUnitBuf_wufaxuanz());
+                    battleUnitModel.bufListDetail.AddBuf(new BattleUnitBuf_Targetable());
                 }
             }
         }
@@ -63,7 +63,7 @@ namespace Dralemex
         /// <summary>
         /// Marker status: for one round it cancels any effect that makes its holder untargetable.
         /// </summary>
-        public class BattleUnitBuf_wufaxuanz : BattleUnitBuf
+        public class BattleUnitBuf_Targetable : BattleUnitBuf
         {
             public override bool NullifyNotTargetable()
             {

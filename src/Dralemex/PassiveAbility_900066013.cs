@@ -29,13 +29,13 @@ namespace Dralemex
         public override void OnRoundStart()
         {
             base.OnRoundStart();
-            // With 6 or more cards in hand, num2 is zero or negative and nothing is drawn; with 2
-            // cards, 4 are drawn.
-            var num = this.owner.allyCardDetail.GetHand().Count;
-            var num2 = 6 - num;
-            if (num2 > 0)
+            // With 6 or more cards in hand, drawCount is zero or negative and nothing is drawn;
+            // with 2 cards, 4 are drawn.
+            var handCount = this.owner.allyCardDetail.GetHand().Count;
+            var drawCount = 6 - handCount;
+            if (drawCount > 0)
             {
-                this.owner.allyCardDetail.DrawCards(num2);
+                this.owner.allyCardDetail.DrawCards(drawCount);
             }
             this.owner.bufListDetail.AddKeywordBufByCard(KeywordBuf.Decay, 1, this.owner);
         }
