@@ -1,4 +1,3 @@
-using System.Security.Policy;
 using LOR_DiceSystem;
 
 namespace Dralemex
